@@ -10,7 +10,7 @@ using TORVEBEX;
 namespace TORVEBEX.Tests
 {
     /// <summary>
-    /// Hosts the control in a form on a UI thread of its own, as the page does. While CloseBoxes is on,
+    /// Hosts the control in a form on the tests' UI thread, as the page does. While CloseBoxes is on,
     /// it closes each message box by clicking its button, as a person would, keeping its text.
     /// Details keeps each text the detail line has shown.
     /// </summary>

@@ -19,6 +19,7 @@ namespace TORVEBEX.Tests
         private const string LocalFile = "C:\\QUAVATRO\\quavatro.DBF";
         private readonly string work = Path.Combine(Path.GetTempPath(), "torvebex-" + Guid.NewGuid().ToString("N"));
         private readonly string handset, site, url;
+        private readonly int port;
         private readonly Process server;
         private readonly List<string> requests = new List<string>();
 
@@ -31,7 +32,7 @@ namespace TORVEBEX.Tests
 
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             url = "http://127.0.0.1:" + port + "/";
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WebSite.exe");
@@ -131,17 +132,18 @@ namespace TORVEBEX.Tests
         }
 
         [Theory]
-        [InlineData(true, "上传抄表机数据失败！请重试！")]
-        [InlineData(false, "请输入当前访问域名!")]
-        public void UploadRefusedSendsNothing(bool withHttp, string message)
+        [InlineData("http://127.0.0.1:{0}/", false, "^上传抄表机数据失败！请重试！$")]
+        [InlineData("127.0.0.1:{0}/", true, "^请输入当前访问域名!$")]
+        [InlineData("http://127.0.0.1:1/", true, "^上传抄表机数据失败！请重试！原因：.+")]
+        public void UploadRefusedSendsNothing(string address, bool handsetHoldsFile, string message)
         {
+            if (handsetHoldsFile)
+                File.WriteAllBytes(Path.Combine(handset, "quavatro.DBF"), Data(10));
             Host.Run(host =>
             {
-                host.Control.Url = withHttp ? url : url.Substring("http://".Length);
-                if (!withHttp)
-                    File.WriteAllBytes(Path.Combine(handset, "quavatro.DBF"), Data(10));
+                host.Control.Url = string.Format(address, port);
                 host.Click("button1");
-                Assert.Equal(new[] { message }, host.Boxes);
+                Assert.Matches(message, Assert.Single(host.Boxes));
             });
             Assert.Empty(Requests());
         }
