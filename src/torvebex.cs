@@ -107,15 +107,30 @@ namespace TORVEBEX
             lbl_detail.Text = string.Format("正在下载文件，完成进度{0}/{1}(字节)", e.BytesReceived, e.TotalBytesToReceive);
             dwn = e.BytesReceived;
             total = e.TotalBytesToReceive;
-            string val = lbl_pro.Text.ToString().Replace("%", "");
-            if (val != "" && val == "100" && dwncount == 0)
+        }
+        /// <summary>
+        /// 文件下载完成（写完并关闭）后再交给抄表机
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void webClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
+        {
+            if (e.Cancelled)
+                return;
+            if (e.Error != null)
+            {
+                lbl_detail.Text = "下载抄表机数据失败！原因：" + e.Error.Message;
+                MessageBox.Show(lbl_detail.Text);
+            }
+            else if (dwncount == 0)
             {
                 dwncount = 1;
                 StringBuilder sbmsg = new StringBuilder();
                 DownOver(sbmsg);
                 progressBar1.Value = 100;
                 lbl_pro.Text = "100%";
-                lbl_detail.Text = string.Format("下载抄表机数据成功!");
+                if (sbmsg.ToString().Contains("下载抄表机数据成功"))
+                    lbl_detail.Text = string.Format("下载抄表机数据成功!");
 
             }
         }
@@ -180,7 +195,10 @@ namespace TORVEBEX
                             {
                                 webClient.CancelAsync();
                             }
+                            webClient.DownloadProgressChanged -= new DownloadProgressChangedEventHandler(webClient_DownloadProgressChanged);
                             webClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(webClient_DownloadProgressChanged);
+                            webClient.DownloadFileCompleted -= new AsyncCompletedEventHandler(webClient_DownloadFileCompleted);
+                            webClient.DownloadFileCompleted += new AsyncCompletedEventHandler(webClient_DownloadFileCompleted);
                             //先将需要下载到抄表机的文件下载到本地一份，然后通过抄表机组件将文件下载到抄表机上
                             string url = txtAddress.Text.Trim();
                             if (!txtAddress.Text.Trim().Contains("http://"))
@@ -207,6 +225,7 @@ namespace TORVEBEX
                             catch (Exception  ex)
                             {
                                 lbl_detail.Text = "提示：生成临时文件过程中出现异常！";
+                                sbmsg.AppendLine("提示：生成临时文件过程中出现异常！" + ex.Message);
                             }
                         }
                         else
@@ -228,7 +247,7 @@ namespace TORVEBEX
             }
             else if (!sbmsg.ToString().Trim().Contains("错误") && !sbmsg.ToString().Trim().Contains("提示"))
             {
-                lbl_detail.Text = "下载抄表机数据成功！";
+                lbl_detail.Text = "请勿关闭窗口！正在传输数据，请稍候......";
             }
             else
             {
@@ -241,7 +260,7 @@ namespace TORVEBEX
         /// <param name="sbmsg"></param>
         private void DownOver(StringBuilder sbmsg)
         {
-            if (dwn == total)
+            if (dwn == total || total < 0)
             {
                 if (File.Exists("C:\\QUAVATRO\\quavatro.DBF"))
                 {

@@ -30,10 +30,7 @@ namespace TORVEBEX.Tests
             File.Delete(LocalFile);
             Environment.SetEnvironmentVariable("JB8800_HANDSET", handset);
 
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            port = FreePort();
             url = "http://127.0.0.1:" + port + "/";
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WebSite.exe");
             server = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + port + " \"" + site + "\"")
@@ -57,6 +54,15 @@ namespace TORVEBEX.Tests
             Environment.SetEnvironmentVariable("JB8800_HANDSET", null);
             Directory.Delete(work, true);
             File.Delete(LocalFile);
+        }
+
+        private static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int free = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return free;
         }
 
         private string[] Requests()
@@ -88,12 +94,32 @@ namespace TORVEBEX.Tests
                 host.Control.Url = url;
                 host.CloseBoxes = false; // the notices must close by themselves
                 host.Click("btn_down");
+                Assert.StartsWith("请勿关闭窗口！", host.Detail); // not done until the file is on the handset
                 string onHandset = Path.Combine(handset, "quavatro.DBF");
                 host.Until(() => File.Exists(onHandset) && host.Detail.StartsWith("下载抄表机数据成功"));
                 Assert.Equal(data, File.ReadAllBytes(onHandset));
                 Assert.Contains("临时文件生成成功！", host.Details);
                 Assert.Equal(new[] { "GET /UpLoad/" + mac + "/quavatro.DBF" }, Requests());
             });
+        }
+
+        [Fact]
+        public void DownloadOfAFileTheServerLacksFails()
+        {
+            Host.Run(host =>
+            {
+                host.Control.Url = url;
+                host.Click("btn_down");
+                host.Until(() => host.Boxes.Count == 1);
+                host.Click("btn_down"); // a second try reports once too
+                host.Until(() => host.Boxes.Count >= 2);
+                DateTime settled = DateTime.Now.AddSeconds(1);
+                host.Until(() => DateTime.Now > settled);
+                Assert.Equal(2, host.Boxes.Count);
+                Assert.All(host.Boxes, box => Assert.StartsWith("下载抄表机数据失败！原因：", box));
+                Assert.DoesNotContain(host.Details, detail => detail.Contains("成功"));
+            });
+            Assert.False(File.Exists(Path.Combine(handset, "quavatro.DBF")));
         }
 
         [Fact]
