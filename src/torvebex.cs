@@ -144,6 +144,8 @@ namespace TORVEBEX
         {
             if (e.Cancelled)
                 MessageBox.Show("上传被取消！");
+            else if (e.Error != null)
+                lbl_detail.Text = "上传抄表机数据失败！请重试！原因：" + e.Error.Message;
             else
             {
                 progressBar1.Value = 100;
@@ -366,6 +368,7 @@ namespace TORVEBEX
                             }
                             jdtmsg = "正在传输数据，请稍候......";
                             jdtbfb = "30";
+                            webClient.UploadProgressChanged -= new UploadProgressChangedEventHandler(webClient_UploadProgressChanged);
                             webClient.UploadProgressChanged += new UploadProgressChangedEventHandler(webClient_UploadProgressChanged);
                             string ToUpLoadUrl = txtAddress.Text.Trim();
                             if (!txtAddress.Text.Trim().Contains("http://"))
@@ -395,6 +398,7 @@ namespace TORVEBEX
                                     {
                                         jdtmsg = "正在传输数据，请稍候......";
                                         jdtbfb = "50";
+                                        webClient.UploadFileCompleted -= new UploadFileCompletedEventHandler(webClient_UploadFileCompleted);
                                         webClient.UploadFileCompleted += new UploadFileCompletedEventHandler(webClient_UploadFileCompleted);
                                         try
                                         {
@@ -465,7 +469,11 @@ namespace TORVEBEX
                                                 foreach (char c in chars)
                                                     resp += c;
                                                 jdtmsg = "正在传输数据，请稍候......";
-                                                jdtbfb = (80 + StateLen / 20).ToString();
+                                                jdtbfb = Math.Min(100, 80 + StateLen / 20).ToString();
+                                            }
+                                            else
+                                            {
+                                                upload_response.Close();
                                             }
                                             #endregion
                                             lbl_detail.Text = "上传抄表机数据成功！";
@@ -609,8 +617,8 @@ namespace TORVEBEX
             }
             set
             {
-                lbl_detail.Text = _msg;
                 _msg = value;
+                lbl_detail.Text = _msg;
             }
         }
 

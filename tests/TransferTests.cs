@@ -157,6 +157,42 @@ namespace TORVEBEX.Tests
             });
         }
 
+        [Fact]
+        public void UploadTakesAReplyLongerThan400Bytes()
+        {
+            // A site whose pages answer as an .aspx page does, with a page of some length.
+            File.WriteAllBytes(Path.Combine(handset, "quavatro.DBF"), Data(10));
+            var page = new HttpListener();
+            page.Prefixes.Add("http://127.0.0.1:" + FreePort() + "/");
+            page.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        HttpListenerContext context = page.GetContext();
+                        context.Request.InputStream.CopyTo(Stream.Null);
+                        context.Response.Close(new byte[1000], false);
+                    }
+                }
+                catch (Exception) { } // page.Stop() ends GetContext
+            }) { IsBackground = true }.Start();
+            try
+            {
+                Host.Run(host =>
+                {
+                    host.Control.Url = page.Prefixes.First();
+                    host.Click("button1");
+                    Assert.Equal(new[] { "上传抄表机数据成功！" }, host.Boxes);
+                });
+            }
+            finally
+            {
+                page.Stop();
+            }
+        }
+
         [Theory]
         [InlineData("http://127.0.0.1:{0}/", false, "^上传抄表机数据失败！请重试！$")]
         [InlineData("127.0.0.1:{0}/", true, "^请输入当前访问域名!$")]
