@@ -86,10 +86,10 @@ namespace TORVEBEX
             StringBuilder s = new StringBuilder();
             foreach (ManagementObject mo in moc)
             {
-                object obj2 = mo["MacAddress"];
-                if (obj2 != null)
+                object macAddress = mo["MacAddress"];
+                if (macAddress != null)
                 {
-                    s.AppendLine(obj2.ToString().Replace(":", ""));
+                    s.AppendLine(macAddress.ToString().Replace(":", ""));
                     break;
                 }
             }
