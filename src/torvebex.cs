@@ -192,7 +192,6 @@ namespace TORVEBEX
                     default:
                         if (state != "-1" && int.TryParse(state, out statecode))
                         {
-                            StringBuilder sb = new StringBuilder();
                             if (webClient.IsBusy)
                             {
                                 webClient.CancelAsync();
@@ -465,7 +464,7 @@ namespace TORVEBEX
                                                 upload_response.Close();
                                                 char[] chars = new char[upload_response.ContentLength];
                                                 Decoder d = Encoding.UTF8.GetDecoder();
-                                                int charLen = d.GetChars(respBytes, 0, respBytes.Length, chars, 0);
+                                                d.GetChars(respBytes, 0, respBytes.Length, chars, 0);
                                                 foreach (char c in chars)
                                                     resp += c;
                                                 jdtmsg = "正在传输数据，请稍候......";
