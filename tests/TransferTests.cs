@@ -11,8 +11,8 @@ using Xunit;
 namespace TORVEBEX.Tests
 {
     /// <summary>
-    /// Jobs 3 and 4 through the control's buttons, with the handset's memory in a folder of its own
-    /// and the web-site stand-in run as the README starts it.
+    /// The download and the upload through the control's buttons, with the handset's memory in a
+    /// folder of its own and the web-site stand-in run as the README starts it.
     /// </summary>
     public class TransferTests : IDisposable
     {
